@@ -4,6 +4,7 @@ namespace DorneVo
     using System.Windows.Forms;
     using Aspose.Email;
     using System.Text.RegularExpressions;
+    using LumiSoft.Net.Mime;
 
     public partial class Form1 : System.Windows.Forms.Form
     {
@@ -17,27 +18,27 @@ namespace DorneVo
             {
                 // Each header comes from a named DXL item. Missing items are handled below as
                 // empty strings, so a header is simply left out.
-                string subject = this.E8Q7jatZpB.s3dKdZurIx(item.dxldata, "$Subject");
+                string subject = this.objExchangeConverter.s3dKdZurIx(item.dxldata, "$Subject");
                 // The result is discarded. The body is read again below through a different
                 // method, and only when includeBody is set.
-                this.E8Q7jatZpB.s3dKdZurIx(item.dxldata, "$Body");
-                string to = this.E8Q7jatZpB.s3dKdZurIx(item.dxldata, "$sendto");
+                this.objExchangeConverter.s3dKdZurIx(item.dxldata, "$Body");
+                string to = this.objExchangeConverter.s3dKdZurIx(item.dxldata, "$sendto");
                 // Falls back to the product-specific recipient item when the standard send-to item
                 // is empty.
                 if (string.IsNullOrEmpty(to))
                 {
-                    to = this.E8Q7jatZpB.s3dKdZurIx(item.dxldata, "$productSpecificSendTo");
+                    to = this.objExchangeConverter.s3dKdZurIx(item.dxldata, "$productSpecificSendTo");
                 }
-                string cc = this.E8Q7jatZpB.s3dKdZurIx(item.dxldata, "$copyto");
-                string bcc = this.E8Q7jatZpB.s3dKdZurIx(item.dxldata, "$blindcopyto");
-                string indate = this.E8Q7jatZpB.s3dKdZurIx(item.dxldata, "$SendDate");
+                string cc = this.objExchangeConverter.s3dKdZurIx(item.dxldata, "$copyto");
+                string bcc = this.objExchangeConverter.s3dKdZurIx(item.dxldata, "$blindcopyto");
+                string indate = this.objExchangeConverter.s3dKdZurIx(item.dxldata, "$SendDate");
                 // Uses the received date when there is no send date, so drafts and received mail
                 // still get a Date header.
                 if (string.IsNullOrEmpty(indate))
                 {
-                    indate = this.E8Q7jatZpB.s3dKdZurIx(item.dxldata, "$ReceivedDate");
+                    indate = this.objExchangeConverter.s3dKdZurIx(item.dxldata, "$ReceivedDate");
                 }
-                string from = this.E8Q7jatZpB.s3dKdZurIx(item.dxldata, "$sender");
+                string from = this.objExchangeConverter.s3dKdZurIx(item.dxldata, "$sender");
                 // Every section below swallows its own exceptions. A bad recipient, date or
                 // attachment drops only that part, and the file is still written.
                 Mime mime = new Mime();
@@ -266,7 +267,7 @@ namespace DorneVo
                                 // what the part below reads.
                                 if (item.Attachments[j].filedata != null)
                                 {
-                                    this.JkLXFRsq9A(local_attachment, item.Attachments[j].filedata);
+                                    this.WriteFile(local_attachment, item.Attachments[j].filedata);
                                 }
                             }
                             catch (Exception)
@@ -302,7 +303,7 @@ namespace DorneVo
                     {
                         // The body is parsed only when requested, so header-only exports skip this
                         // work.
-                        item.Body = this.E8Q7jatZpB.haIK0DZAjQ(item.dxldata, "$Body");
+                        item.Body = this.objExchangeConverter.extractmessagebodies(item.dxldata, "$Body");
                         // A single child entity is shared by all body segments. Each matching
                         // segment overwrites its type and text, so the last matching segment wins.
                         MimeEntity child = me.ChildEntities.Add();
@@ -312,8 +313,8 @@ namespace DorneVo
                             // come from the DXL data.
                             if (body.messagetype == "1")
                             {
-                                icBHEyKALKRwEsDiHX.tCtNb2tPU4po1jlYZp _CommonMethod = new icBHEyKALKRwEsDiHX.tCtNb2tPU4po1jlYZp();
-                                string depack_body = _CommonMethod.aLLKDWIs0T(body.MessageBody.ToString());
+                                RTFConverter.ExchangeConverter _CommonMethod = new RTFConverter.ExchangeConverter();
+                                string depack_body = _CommonMethod.Uncompress(body.MessageBody.ToString());
                                 if (!string.IsNullOrEmpty(depack_body))
                                 {
                                     depack_body = depack_body.Trim();
@@ -349,7 +350,7 @@ namespace DorneVo
                                             child.ContentType = MediaType_enum.Text_plain;
                                             child.ContentTransferEncoding = ContentTransferEncoding_enum.QuotedPrintable;
                                             child.ContentDisposition = ContentDisposition_enum.Inline;
-                                            child.DataText = this.mrTXy9XKPC(body.MessageBody);
+                                            child.DataText = this.Base64Decode(body.MessageBody);
                                         }
                                         else
                                         {
@@ -372,7 +373,7 @@ namespace DorneVo
                             {
                                 // Type "13" is converted and stored back into the segment before
                                 // use. Unlike type "6", it is not checked for empty text.
-                                body.MessageBody = this.jkCXmoIgjQ(body.MessageBody);
+                                body.MessageBody = this.ConvertBase64ToMIMEString(body.MessageBody);
                                 child.ContentType = MediaType_enum.Text_plain;
                                 child.ContentTransferEncoding = ContentTransferEncoding_enum.QuotedPrintable;
                                 child.ContentDisposition = ContentDisposition_enum.Inline;
@@ -405,7 +406,7 @@ namespace DorneVo
         {
             OXk5ThDpwnv5sC6ryN.PusbGtX13Y3Og2vDc4 favouritesForm = new OXk5ThDpwnv5sC6ryN.PusbGtX13Y3Og2vDc4();
             favouritesForm.StartPosition = FormStartPosition.CenterParent;
-            favouritesForm.Ac7eadyhTA(this.h6iDV3XpFd);
+            favouritesForm.Ac7eadyhTA(this.product);
             favouritesForm.HC8egyViiw(this.XmgDnsTcy5);
             favouritesForm.rZceGhUmvL(this.g6qD2WD8rW);
             if (TuYeD3yh4N == null)
@@ -425,7 +426,7 @@ namespace DorneVo
         {
             OXk5ThDpwnv5sC6ryN.PusbGtX13Y3Og2vDc4 favouritesForm = new OXk5ThDpwnv5sC6ryN.PusbGtX13Y3Og2vDc4();
             favouritesForm.StartPosition = FormStartPosition.CenterParent;
-            favouritesForm.Ac7eadyhTA(this.h6iDV3XpFd);
+            favouritesForm.Ac7eadyhTA(this.product);
             favouritesForm.HC8egyViiw(this.XmgDnsTcy5);
             favouritesForm.rZceGhUmvL(this.g6qD2WD8rW);
             if (GZUe7UlRLT == null)
@@ -609,7 +610,7 @@ namespace DorneVo
                 ExportOption frm = new ExportOption();
                 frm.StartPosition = FormStartPosition.CenterParent;
                 this.SXADM6p6R6 = "PST Exports";
-                frm.pd = this.h6iDV3XpFd;
+                frm.pd = this.product;
                 // The export runs after the options dialog closes, whichever way it was closed.
                 frm.FormClosed += (closedSender, closedArgs) =>
                 {
@@ -648,13 +649,13 @@ namespace DorneVo
         {
             try
             {
-                outbox.Body = this.E8Q7jatZpB.haIK0DZAjQ(outbox.dxldata, "$Body");
+                outbox.Body = this.objExchangeConverter.extractmessagebodies(outbox.dxldata, "$Body");
                 foreach (messageBody body in outbox.Body)
                 {
                     if (body.messagetype == "1")
                     {
-                        icBHEyKALKRwEsDiHX.tCtNb2tPU4po1jlYZp _CommonMethod = new icBHEyKALKRwEsDiHX.tCtNb2tPU4po1jlYZp();
-                        string depack_body = _CommonMethod.aLLKDWIs0T(body.MessageBody.ToString());
+                        RTFConverter.ExchangeConverter _CommonMethod = new RTFConverter.ExchangeConverter();
+                        string depack_body = _CommonMethod.Uncompress(body.MessageBody.ToString());
                         if (!string.IsNullOrEmpty(depack_body))
                         {
                             depack_body = depack_body.Trim();
@@ -677,7 +678,7 @@ namespace DorneVo
                             {
                                 if (body.encoding == "6")
                                 {
-                                    task.SetBodyContent(this.mrTXy9XKPC(body.MessageBody), Aspose.Email.Mapi.BodyContentType.PlainText);
+                                    task.SetBodyContent(this.Base64Decode(body.MessageBody), Aspose.Email.Mapi.BodyContentType.PlainText);
                                 }
                                 else
                                 {
@@ -692,7 +693,7 @@ namespace DorneVo
                     }
                     else if (body.messagetype == "13")
                     {
-                        body.MessageBody = this.jkCXmoIgjQ(body.MessageBody);
+                        body.MessageBody = this.ConvertBase64ToMIMEString(body.MessageBody);
                         // Type "13" is written as HTML here, whereas CreateMimeFile stores it as
                         // plain text.
                         task.SetBodyContent(body.MessageBody, Aspose.Email.Mapi.BodyContentType.Html);
@@ -711,13 +712,13 @@ namespace DorneVo
         {
             try
             {
-                outbox.Body = this.E8Q7jatZpB.haIK0DZAjQ(outbox.dxldata, "$Body");
+                outbox.Body = this.objExchangeConverter.extractmessagebodies(outbox.dxldata, "$Body");
                 foreach (messageBody body in outbox.Body)
                 {
                     if (body.messagetype == "1")
                     {
-                        icBHEyKALKRwEsDiHX.tCtNb2tPU4po1jlYZp _CommonMethod = new icBHEyKALKRwEsDiHX.tCtNb2tPU4po1jlYZp();
-                        string depack_body = _CommonMethod.aLLKDWIs0T(body.MessageBody.ToString());
+                        RTFConverter.ExchangeConverter _CommonMethod = new RTFConverter.ExchangeConverter();
+                        string depack_body = _CommonMethod.Uncompress(body.MessageBody.ToString());
                         if (!string.IsNullOrEmpty(depack_body))
                         {
                             depack_body = depack_body.Trim();
@@ -739,7 +740,7 @@ namespace DorneVo
                             {
                                 if (body.encoding == "6")
                                 {
-                                    newMessage.SetBodyContent(this.mrTXy9XKPC(body.MessageBody), Aspose.Email.Mapi.BodyContentType.PlainText);
+                                    newMessage.SetBodyContent(this.Base64Decode(body.MessageBody), Aspose.Email.Mapi.BodyContentType.PlainText);
                                 }
                                 else
                                 {
@@ -754,7 +755,7 @@ namespace DorneVo
                     }
                     else if (body.messagetype == "13")
                     {
-                        body.MessageBody = this.jkCXmoIgjQ(body.MessageBody);
+                        body.MessageBody = this.ConvertBase64ToMIMEString(body.MessageBody);
                         newMessage.SetBodyContent(body.MessageBody, Aspose.Email.Mapi.BodyContentType.Html);
                     }
                 }

@@ -9,8 +9,6 @@ using Microsoft.Exchange.WebServices.Data;
 using MarkupConverter;
 using Aspose;
 using Aspose.Email;
-using Aspose.Email.Outlook;
-using Aspose.Email.Outlook.Pst;
 using System.Linq;
 using System.Management;
 

@@ -8,7 +8,6 @@ using Microsoft.Exchange.WebServices.Data;
 using Aspose.Email.Storage.Pst;
 using Aspose.Email.Mapi;
 using Aspose.Email;
-using Aspose.Email.Exceptions;
 using System.Text;
 using System.Threading.Tasks;
 
@@ -17,6 +16,7 @@ using System.Management;
 using aldavik;
 using RTFConverter;
 using MarkupConverter;
+using LumiSoft.Net.Mime;
 namespace DorneVo
 {
     public partial class Form1 : Form
@@ -644,7 +644,7 @@ namespace DorneVo
                 // one processed decides the final body and its content type.
                 foreach (messageBody messagebody in mblist)
                 {
-                    if (messagebody.messagetype == "rtfcompressed")
+                    if (messagebody.messagetype == "1")
                     {
                         ExchangeConverter dcd = new ExchangeConverter();
 
@@ -655,7 +655,7 @@ namespace DorneVo
                         {
                             rtfbody = rtfbody.Trim();
 
-                            if (messagebody.encoding == "base64")
+                            if (messagebody.encoding == "6")
                             {
                                 messagebody.MessageBody = "";
                             }
@@ -666,13 +666,13 @@ namespace DorneVo
 
                         }
                     }
-                    else if (messagebody.messagetype == "rtf")
+                    else if (messagebody.messagetype == "6")
                     {
                         if (!string.IsNullOrEmpty(messagebody.MessageBody))
                         {
                             if (!string.IsNullOrEmpty(messagebody.encoding))
                             {
-                                if (messagebody.encoding == "base64")
+                                if (messagebody.encoding == "6")
                                 {
                                     // Base64 RTF parts are decoded as UTF-8 and stored as plain
                                     // text. Invalid Base64 throws, and the outer catch ends
@@ -690,7 +690,7 @@ namespace DorneVo
                             }
                         }
                     }
-                    else if (messagebody.messagetype == "htmlbase64encoded")
+                    else if (messagebody.messagetype == "13")
                     {
                         // The decoded text replaces MessageBody on the shared messageBody object
                         // as well as being written to the calendar item.

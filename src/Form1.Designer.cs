@@ -1,0 +1,118 @@
+namespace DorneVo
+{
+    partial class Form1
+    {
+        private System.Windows.Forms.MenuStrip menuStrip1;
+        private System.Windows.Forms.ToolStripMenuItem fileMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem openMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem exitMenuItem;
+        private System.Windows.Forms.FlowLayoutPanel buttonPanel;
+        private System.Windows.Forms.Button btnExportPST;
+        private System.Windows.Forms.Button btnExportOffice365;
+        private System.Windows.Forms.Button btnSelectFavourites;
+        private System.Windows.Forms.Button btnRemoveFavourites;
+        private System.Windows.Forms.Button button1;
+        private System.Windows.Forms.Button button2;
+        private System.Windows.Forms.TreeView BFh7mIcKsF;
+        private System.Windows.Forms.ListView lsvConvertedItems;
+        private System.Windows.Forms.ColumnHeader subjectColumn;
+        private System.Windows.Forms.WebBrowser webBrowserRTF;
+
+        private void InitializeComponent()
+        {
+            this.menuStrip1 = new System.Windows.Forms.MenuStrip();
+            this.fileMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.openMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.exitMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.buttonPanel = new System.Windows.Forms.FlowLayoutPanel();
+            this.btnExportPST = new System.Windows.Forms.Button();
+            this.btnExportOffice365 = new System.Windows.Forms.Button();
+            this.btnSelectFavourites = new System.Windows.Forms.Button();
+            this.btnRemoveFavourites = new System.Windows.Forms.Button();
+            this.button1 = new System.Windows.Forms.Button();
+            this.button2 = new System.Windows.Forms.Button();
+            this.BFh7mIcKsF = new System.Windows.Forms.TreeView();
+            this.lsvConvertedItems = new System.Windows.Forms.ListView();
+            this.subjectColumn = new System.Windows.Forms.ColumnHeader();
+            this.webBrowserRTF = new System.Windows.Forms.WebBrowser();
+            this.menuStrip1.SuspendLayout();
+            this.buttonPanel.SuspendLayout();
+            this.SuspendLayout();
+            // 
+            // menuStrip1
+            // 
+            this.menuStrip1.Items.AddRange(new System.Windows.Forms.ToolStripItem[] { this.fileMenuItem });
+            this.fileMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] { this.openMenuItem, this.exitMenuItem });
+            this.fileMenuItem.Text = "&File";
+            this.openMenuItem.Text = "&Open...";
+            this.openMenuItem.Click += new System.EventHandler(this.openMenuItem_Click);
+            this.exitMenuItem.Text = "E&xit";
+            this.exitMenuItem.Click += new System.EventHandler(this.exitMenuItem_Click);
+            // 
+            // buttonPanel
+            // 
+            this.buttonPanel.AutoSize = true;
+            this.buttonPanel.Dock = System.Windows.Forms.DockStyle.Top;
+            this.buttonPanel.Controls.AddRange(new System.Windows.Forms.Control[] { this.btnExportPST, this.btnExportOffice365, this.btnSelectFavourites, this.btnRemoveFavourites, this.button1, this.button2 });
+            this.btnExportPST.AutoSize = true;
+            this.btnExportPST.Text = "Export to PST";
+            this.btnExportPST.Click += new System.EventHandler(this.DXL_ExportPST);
+            this.btnExportOffice365.AutoSize = true;
+            this.btnExportOffice365.Text = "Export to Office 365";
+            this.btnExportOffice365.Click += new System.EventHandler(this.DXLSelectOffice365);
+            this.btnSelectFavourites.AutoSize = true;
+            this.btnSelectFavourites.Text = "Select Favourites";
+            this.btnSelectFavourites.Click += new System.EventHandler(this.BtnSelectFavourites);
+            this.btnRemoveFavourites.AutoSize = true;
+            this.btnRemoveFavourites.Text = "Remove Favourites";
+            this.btnRemoveFavourites.Click += new System.EventHandler(this.BtnRemoveFavourites);
+            this.button1.AutoSize = true;
+            this.button1.Text = "Preview";
+            this.button1.Click += new System.EventHandler(this.button1_Click);
+            this.button2.AutoSize = true;
+            this.button2.Text = "Exit";
+            this.button2.Click += new System.EventHandler(this.button2_Click);
+            // 
+            // BFh7mIcKsF
+            // 
+            this.BFh7mIcKsF.CheckBoxes = true;
+            this.BFh7mIcKsF.Dock = System.Windows.Forms.DockStyle.Left;
+            this.BFh7mIcKsF.HideSelection = false;
+            this.BFh7mIcKsF.PathSeparator = System.IO.Path.DirectorySeparatorChar.ToString();
+            this.BFh7mIcKsF.Width = 260;
+            this.BFh7mIcKsF.AfterSelect += new System.Windows.Forms.TreeViewEventHandler(this.BFh7mIcKsF_AfterSelect);
+            // 
+            // lsvConvertedItems
+            // 
+            this.lsvConvertedItems.Columns.AddRange(new System.Windows.Forms.ColumnHeader[] { this.subjectColumn });
+            this.lsvConvertedItems.Dock = System.Windows.Forms.DockStyle.Top;
+            this.lsvConvertedItems.FullRowSelect = true;
+            this.lsvConvertedItems.HideSelection = false;
+            this.lsvConvertedItems.Height = 200;
+            this.lsvConvertedItems.MultiSelect = false;
+            this.lsvConvertedItems.View = System.Windows.Forms.View.Details;
+            this.lsvConvertedItems.Click += new System.EventHandler(this.lsvConvertedItems_Click);
+            this.subjectColumn.Text = "Subject";
+            this.subjectColumn.Width = 500;
+            // 
+            // webBrowserRTF
+            // 
+            this.webBrowserRTF.Dock = System.Windows.Forms.DockStyle.Fill;
+            // 
+            // Form1
+            // 
+            this.ClientSize = new System.Drawing.Size(900, 600);
+            this.Controls.Add(this.webBrowserRTF);
+            this.Controls.Add(this.lsvConvertedItems);
+            this.Controls.Add(this.BFh7mIcKsF);
+            this.Controls.Add(this.buttonPanel);
+            this.Controls.Add(this.menuStrip1);
+            this.MainMenuStrip = this.menuStrip1;
+            this.menuStrip1.ResumeLayout(false);
+            this.buttonPanel.ResumeLayout(false);
+            this.buttonPanel.PerformLayout();
+            this.ResumeLayout(false);
+            this.PerformLayout();
+        }
+    }
+}

@@ -1,0 +1,296 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using System.Xml.Linq;
+using Aspose.Email.Mapi;
+using Aspose.Email.Storage.Pst;
+using LumiSoft.Net.Mime;
+using Microsoft.Exchange.WebServices.Data;
+using OXk5ThDpwnv5sC6ryN;
+using aldavik;
+using RTFConverter;
+
+namespace DorneVo
+{
+    /// <summary>
+    /// The window's state, the opening of a DXL file, the preview and the export flows that the
+    /// buttons start.
+    /// </summary>
+    public partial class Form1 : Form
+    {
+        private PersonalStorage destPST;
+        private string LocalDirectoryPath = "";
+        private string UploadedFilePath = "";
+        private ExchangeConverter objExchangeConverter = new ExchangeConverter();
+        private clsProductDetails product;
+        // Attachments are staged here before they are added to a MIME file.
+        private string hYDDWayd3u = Path.GetTempPath();
+        private ExchangeService LFn7trByux;
+        private bool DqF7Sp1DrQ;
+        private string SXADM6p6R6;
+        // The folder paths of the open file, below its root node, in the file's order.
+        private List<string> XmgDnsTcy5 = new List<string>();
+        // The favourite folder paths.
+        private List<string> g6qD2WD8rW = new List<string>();
+        private FormClosedEventHandler TuYeD3yh4N;
+        private FormClosedEventHandler GZUe7UlRLT;
+
+        public Form1()
+        {
+            this.product = new clsProductDetails { pd_title = "DorneVo DXL Converter" };
+            this.InitializeComponent();
+            this.Text = this.product.pd_title;
+        }
+
+        private string ConvertBase64ToMIMEString(string base64String)
+        {
+            return ConvertStreamToString(Convert.FromBase64String(base64String));
+        }
+
+        private void openMenuItem_Click(object sender, EventArgs e)
+        {
+            using (OpenFileDialog dialog = new OpenFileDialog { Filter = "DXL files (*.dxl)|*.dxl" })
+            {
+                if (dialog.ShowDialog(this) == DialogResult.OK)
+                {
+                    this.LoadDxlFile(dialog.FileName);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Fills the tree from a DXL file: one root node named after the file and a node per
+        /// folder, whose Name is its path below the root and whose Tag holds its documents. A file
+        /// that is not a DXL database leaves the tree as it was.
+        /// </summary>
+        private void LoadDxlFile(string fileName)
+        {
+            TreeNode root = new TreeNode(Path.GetFileNameWithoutExtension(fileName));
+            List<string> folderPaths = new List<string>();
+            try
+            {
+                XElement database = XElement.Load(fileName);
+                if (database.Name != "database")
+                {
+                    throw new InvalidDataException(fileName + " is not a DXL database export.");
+                }
+                this.AddFolderNodes(root.Nodes, database, "", folderPaths);
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message, this.product.pd_title);
+                return;
+            }
+            this.UploadedFilePath = root.Text;
+            this.XmgDnsTcy5 = folderPaths;
+            this.lsvConvertedItems.Items.Clear();
+            this.BFh7mIcKsF.Nodes.Clear();
+            this.BFh7mIcKsF.Nodes.Add(root);
+            root.ExpandAll();
+        }
+
+        private void AddFolderNodes(TreeNodeCollection nodes, XElement parent, string parentPath, List<string> folderPaths)
+        {
+            foreach (XElement folder in parent.Elements("folder"))
+            {
+                string name = (string)folder.Attribute("name");
+                string path = parentPath == "" ? name : parentPath + Path.DirectorySeparatorChar + name;
+                TreeNode node = nodes.Add(path, name);
+                node.Tag = folder.Elements("document").Select(document => new dxlfiledataobject
+                {
+                    dxldata = document.ToString(SaveOptions.DisableFormatting),
+                    Attachments = document.Descendants("file").Select(file => new dxlattachment
+                    {
+                        filename = (string)file.Attribute("name"),
+                        filedata = Convert.FromBase64String((string)file.Element("filedata"))
+                    }).ToList()
+                }).ToList();
+                folderPaths.Add(path);
+                this.AddFolderNodes(node.Nodes, folder, path, folderPaths);
+            }
+        }
+
+        private void BFh7mIcKsF_AfterSelect(object sender, TreeViewEventArgs e)
+        {
+            this.lsvConvertedItems.Items.Clear();
+            if (e.Node.Tag is List<dxlfiledataobject> items)
+            {
+                foreach (dxlfiledataobject item in items)
+                {
+                    this.lsvConvertedItems.Items.Add(new ListViewItem(this.objExchangeConverter.s3dKdZurIx(item.dxldata, "$Subject")) { Tag = item });
+                }
+            }
+        }
+
+        private void lsvConvertedItems_Click(object sender, EventArgs e)
+        {
+            if (this.lsvConvertedItems.SelectedItems.Count != 0)
+            {
+                this.webBrowserRTF.DocumentText = this.PreviewHtml((dxlfiledataobject)this.lsvConvertedItems.SelectedItems[0].Tag);
+            }
+        }
+
+        /// <summary>
+        /// The document's body as the preview shows it; as in the exports, the last part wins.
+        /// </summary>
+        private string PreviewHtml(dxlfiledataobject item)
+        {
+            string html = "";
+            foreach (messageBody body in this.objExchangeConverter.extractmessagebodies(item.dxldata, "$Body"))
+            {
+                if (body.messagetype == "1")
+                {
+                    html = this.convertrtftohtml(this.objExchangeConverter.Uncompress(body.MessageBody));
+                }
+                else if (body.messagetype == "13")
+                {
+                    html = this.ConvertBase64ToMIMEString(body.MessageBody);
+                }
+                else if (body.messagetype == "6")
+                {
+                    html = body.encoding == "6" ? this.Base64Decode(body.MessageBody) : body.MessageBody;
+                }
+            }
+            return html;
+        }
+
+        /// <summary>
+        /// The checked folder nodes below the root, in the file's order.
+        /// </summary>
+        private List<TreeNode> CheckedFolderNodes()
+        {
+            return this.XmgDnsTcy5.Select(path => this.BFh7mIcKsF.Nodes.Find(path, true)[0]).Where(node => node.Checked).ToList();
+        }
+
+        private static string TempMimeFile()
+        {
+            return Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".eml");
+        }
+
+        private void DXLSelectTreePSTMemory(ExportOption frm)
+        {
+            this.ExportCheckedFoldersToPST(frm.DestinationFolder, true);
+        }
+
+        private void CheckExportWithoutStructure(ExportOption frm)
+        {
+            this.ExportCheckedFoldersToPST(frm.DestinationFolder, false);
+        }
+
+        /// <summary>
+        /// Writes the checked folders' documents to a new PST file in the folder: each into its
+        /// folder's path when the structure is kept, else into Inbox, Calendar or Tasks by kind.
+        /// </summary>
+        private void ExportCheckedFoldersToPST(string folder, bool preserveStructure)
+        {
+            this.LocalDirectoryPath = folder;
+            this.CreateMainPST(this.getPSTPath(folder), this.UploadedFilePath);
+            foreach (TreeNode node in this.CheckedFolderNodes())
+            {
+                FolderInfo destination = null;
+                if (preserveStructure)
+                {
+                    this.initpstfolderStructurev2(node.Name, "");
+                    destination = this.initFolder(node.Name);
+                }
+                foreach (dxlfiledataobject item in (List<dxlfiledataobject>)node.Tag)
+                {
+                    this.AddToPST(destination, item);
+                }
+            }
+            this.createMainFolders();
+        }
+
+        /// <summary>
+        /// Adds one document by its Form item: an appointment, a task or else a mail. With no
+        /// folder given, it goes to the predefined folder of its kind.
+        /// </summary>
+        private void AddToPST(FolderInfo folder, dxlfiledataobject item)
+        {
+            string form = this.objExchangeConverter.s3dKdZurIx(item.dxldata, "Form");
+            string subject = this.objExchangeConverter.s3dKdZurIx(item.dxldata, "$Subject");
+            if (form == "Appointment")
+            {
+                MapiCalendar calendar = new MapiCalendar { Subject = subject };
+                this.WriteCalendarMessageBODY(calendar, item);
+                (folder ?? this.initFolder("Calendar")).AddMapiMessageItem(calendar);
+            }
+            else if (form == "Task")
+            {
+                MapiTask task = new MapiTask { Subject = subject };
+                this.DXL_ExportPSTMemory(task, item);
+                (folder ?? this.initFolder("Tasks")).AddMapiMessageItem(task);
+            }
+            else
+            {
+                string mimeFile = TempMimeFile();
+                this.CreateMimeFile(mimeFile, item, false);
+                MapiMessage message = new MapiMessage { Subject = subject };
+                this.GetMessageHeader(Mime.Parse(mimeFile), message);
+                File.Delete(mimeFile);
+                this.DXLExportPSTMemory(message, item);
+                (folder ?? this.initFolder("Inbox")).AddMapiMessageItem(message);
+            }
+        }
+
+        /// <summary>
+        /// Saves the checked folders' documents, as MIME, into the same folders of the mailbox
+        /// that the dialog names.
+        /// </summary>
+        private void DXLSelectTreeOffice365(ExportToOffice365 exp)
+        {
+            this.LFn7trByux = new ExchangeService();
+            this.LFn7trByux.Url = new Uri(exp.ServerUrl);
+            this.LFn7trByux.Credentials = new WebCredentials(exp.UserName, exp.Password);
+            foreach (TreeNode node in this.CheckedFolderNodes())
+            {
+                Folder folder = this.createPathOrInbox(node.Name, "");
+                if (folder == null)
+                {
+                    continue;
+                }
+                foreach (dxlfiledataobject item in (List<dxlfiledataobject>)node.Tag)
+                {
+                    string mimeFile = TempMimeFile();
+                    this.CreateMimeFile(mimeFile, item, true);
+                    EmailMessage message = new EmailMessage(this.LFn7trByux);
+                    message.MimeContent = new MimeContent("UTF-8", File.ReadAllBytes(mimeFile));
+                    File.Delete(mimeFile);
+                    message.Save(folder.Id);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Select Favourites closed: the checked paths become the favourites and are checked.
+        /// </summary>
+        private void I1LDi90iHT(object sender, FormClosedEventArgs e)
+        {
+            this.g6qD2WD8rW = ((PusbGtX13Y3Og2vDc4)sender).CheckedPaths;
+            this.CheckFolderNodes(this.g6qD2WD8rW, true);
+        }
+
+        /// <summary>
+        /// Remove Favourites closed: the checked paths stop being favourites and are unchecked.
+        /// </summary>
+        private void oCpDAY0G5o(object sender, FormClosedEventArgs e)
+        {
+            List<string> removed = ((PusbGtX13Y3Og2vDc4)sender).CheckedPaths;
+            this.g6qD2WD8rW.RemoveAll(removed.Contains);
+            this.CheckFolderNodes(removed, false);
+        }
+
+        private void CheckFolderNodes(List<string> paths, bool check)
+        {
+            foreach (string path in paths)
+            {
+                foreach (TreeNode node in this.BFh7mIcKsF.Nodes.Find(path, true))
+                {
+                    node.Checked = check;
+                }
+            }
+        }
+    }
+}
