@@ -252,22 +252,20 @@ namespace DorneVo
                         if (item.Attachments[j].filename != null)
                         {
                             string paramString = item.Attachments[j].filename;
-                            // Backslashes are removed first, then everything up to the last '/' or
-                            // ':' is dropped. For example "C:\dir\a.txt" becomes "C:dira.txt" and
-                            // then "dira.txt".
-                            paramString = paramString.Replace(@"\", "");
+                            // Backslashes become '/' first, then everything up to the last '/' or
+                            // ':' is dropped. For example "C:\dir\a.txt" becomes "a.txt".
+                            paramString = paramString.Replace(@"\", "/");
                             paramString = paramString.Substring(paramString.LastIndexOfAny(new char[] { System.IO.Path.AltDirectorySeparatorChar, System.IO.Path.VolumeSeparatorChar }) + 1);
                             // The attachment is staged as a local file under the prefix path,
                             // because the MIME part below is loaded from disk.
                             string local_attachment = this.hYDDWayd3u + paramString;
                             try
                             {
-                                // Data is written only when present. When it is absent, a file
-                                // with the same name from an earlier run, or no file at all, is
-                                // what the part below reads.
-                                if (item.Attachments[j].filedata != null)
+                                // An attachment whose data is absent or cannot be written is
+                                // skipped, so no earlier file with the same name is attached.
+                                if (item.Attachments[j].filedata == null || !this.WriteFile(local_attachment, item.Attachments[j].filedata))
                                 {
-                                    this.WriteFile(local_attachment, item.Attachments[j].filedata);
+                                    continue;
                                 }
                             }
                             catch (Exception)
@@ -330,7 +328,7 @@ namespace DorneVo
                                         child.ContentType = MediaType_enum.Text_html;
                                         child.ContentTransferEncoding = ContentTransferEncoding_enum.QuotedPrintable;
                                         child.ContentDisposition = ContentDisposition_enum.Inline;
-                                        child.DataText = depack_body;
+                                        child.DataText = this.convertrtftohtml(depack_body);
                                     }
                                 }
                             }
@@ -393,9 +391,8 @@ namespace DorneVo
             catch
             {
             }
-            // The same path is returned whether or not writing succeeded. Callers cannot tell from
-            // the return value that the file is missing.
-            return filePath;
+            // Null tells the callers that the file was not written.
+            return null;
         }
 
         /// <summary>
@@ -416,6 +413,7 @@ namespace DorneVo
             favouritesForm.FormClosed += TuYeD3yh4N;
             // Modal dialog. The close handler runs before ShowDialog returns.
             favouritesForm.ShowDialog();
+            favouritesForm.Dispose();
         }
 
         /// <summary>
@@ -435,6 +433,7 @@ namespace DorneVo
             }
             favouritesForm.FormClosed += GZUe7UlRLT;
             favouritesForm.ShowDialog();
+            favouritesForm.Dispose();
         }
 
         /// <summary>
@@ -611,9 +610,13 @@ namespace DorneVo
                 frm.StartPosition = FormStartPosition.CenterParent;
                 this.SXADM6p6R6 = "PST Exports";
                 frm.pd = this.product;
-                // The export runs after the options dialog closes, whichever way it was closed.
+                // The export runs after the options dialog is closed with OK.
                 frm.FormClosed += (closedSender, closedArgs) =>
                 {
+                    if (frm.DialogResult != DialogResult.OK)
+                    {
+                        return;
+                    }
                     try
                     {
                         this.Update();
@@ -627,16 +630,17 @@ namespace DorneVo
                         {
                             this.CheckExportWithoutStructure(frm);
                         }
-                        // If the export throws, the empty catch means the wait cursor is not
-                        // restored and no completion message is shown.
                         this.Cursor = Cursors.Default;
                         MessageBox.Show("Process Completed");
                     }
-                    catch
+                    catch (Exception ex)
                     {
+                        this.Cursor = Cursors.Default;
+                        MessageBox.Show(ex.Message, this.product.pd_title);
                     }
                 };
                 frm.ShowDialog();
+                frm.Dispose();
             }
         }
 
@@ -666,7 +670,7 @@ namespace DorneVo
                             }
                             else
                             {
-                                task.SetBodyContent(depack_body, Aspose.Email.Mapi.BodyContentType.Html);
+                                task.SetBodyContent(this.convertrtftohtml(depack_body), Aspose.Email.Mapi.BodyContentType.Html);
                             }
                         }
                     }
@@ -728,7 +732,7 @@ namespace DorneVo
                             }
                             else
                             {
-                                newMessage.SetBodyContent(depack_body, Aspose.Email.Mapi.BodyContentType.Html);
+                                newMessage.SetBodyContent(this.convertrtftohtml(depack_body), Aspose.Email.Mapi.BodyContentType.Html);
                             }
                         }
                     }
@@ -790,24 +794,35 @@ namespace DorneVo
                     exp.server_type = "msx_server";
                     exp.FormClosed += (closedSender, closedArgs) =>
                     {
+                        if (exp.DialogResult != DialogResult.OK)
+                        {
+                            return;
+                        }
                         try
                         {
                             this.Update();
                             this.Cursor = Cursors.WaitCursor;
-                            // Only Yes starts an export. No exports nothing but still reports
-                            // "Process Completed".
+                            // Only Yes starts an export. No exports nothing and reports nothing.
                             if (MessageBox.Show("Do you wish to preserve mailbox hierarchy structure ?", "Preserve Structure", MessageBoxButtons.YesNo) == DialogResult.Yes)
                             {
                                 this.DXLSelectTreeOffice365(exp);
                             }
+                            else
+                            {
+                                this.Cursor = Cursors.Default;
+                                return;
+                            }
                             this.Cursor = Cursors.Default;
                             MessageBox.Show("Process Completed");
                         }
-                        catch
+                        catch (Exception ex)
                         {
+                            this.Cursor = Cursors.Default;
+                            MessageBox.Show(ex.Message, this.product.pd_title);
                         }
                     };
                     exp.ShowDialog();
+                    exp.Dispose();
                 }
             }
         }

@@ -164,9 +164,18 @@ namespace DorneVo
             return this.XmgDnsTcy5.Select(path => this.BFh7mIcKsF.Nodes.Find(path, true)[0]).Where(node => node.Checked).ToList();
         }
 
-        private static string TempMimeFile()
+        /// <summary>
+        /// Writes the document as a MIME file in the temp folder and returns its path; throws when
+        /// the file could not be written.
+        /// </summary>
+        private string WriteTempMimeFile(dxlfiledataobject item, bool includeBody)
         {
-            return Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".eml");
+            string mimeFile = this.CreateMimeFile(Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".eml"), item, includeBody);
+            if (mimeFile == null)
+            {
+                throw new IOException("The MIME file of \"" + this.objExchangeConverter.s3dKdZurIx(item.dxldata, "$Subject") + "\" could not be written.");
+            }
+            return mimeFile;
         }
 
         private void DXLSelectTreePSTMemory(ExportOption frm)
@@ -225,8 +234,7 @@ namespace DorneVo
             }
             else
             {
-                string mimeFile = TempMimeFile();
-                this.CreateMimeFile(mimeFile, item, false);
+                string mimeFile = this.WriteTempMimeFile(item, false);
                 MapiMessage message = new MapiMessage { Subject = subject };
                 this.GetMessageHeader(Mime.Parse(mimeFile), message);
                 File.Delete(mimeFile);
@@ -253,8 +261,7 @@ namespace DorneVo
                 }
                 foreach (dxlfiledataobject item in (List<dxlfiledataobject>)node.Tag)
                 {
-                    string mimeFile = TempMimeFile();
-                    this.CreateMimeFile(mimeFile, item, true);
+                    string mimeFile = this.WriteTempMimeFile(item, true);
                     EmailMessage message = new EmailMessage(this.LFn7trByux);
                     message.MimeContent = new MimeContent("UTF-8", File.ReadAllBytes(mimeFile));
                     File.Delete(mimeFile);

@@ -33,12 +33,12 @@ namespace DorneVo
         {
             try
             {
-                FileStream fs;
                 // FileMode.Create truncates an existing file. Any exception is logged to the
                 // console and reported as false, not rethrown.
-                fs = new FileStream(FileName, FileMode.Create, FileAccess.Write);
-                fs.Write(Content, 0, Content.Length);
-                fs.Close();
+                using (FileStream fs = new FileStream(FileName, FileMode.Create, FileAccess.Write))
+                {
+                    fs.Write(Content, 0, Content.Length);
+                }
                 return true;
             }
             catch (Exception e)
@@ -209,7 +209,7 @@ namespace DorneVo
             {
                 Folderclass = "IPF.Note.StickyNote";
             }
-            else if (Folderclass == "IPF.Contact" || Folderclass == "CONTACT" || Folderclass.ToLower().Contains("CONTACT"))
+            else if (Folderclass == "IPF.Contact" || Folderclass == "CONTACT" || Folderclass.ToLower().Contains("contact"))
             {
                 Folderclass = "IPF.Contact";
             }
@@ -648,7 +648,8 @@ namespace DorneVo
                     {
                         ExchangeConverter dcd = new ExchangeConverter();
 
-                        // The decompressed text is stored with the Html content type.
+                        // The decompressed RTF is converted to HTML and stored with the Html
+                        // content type.
                         string rtfbody = dcd.Uncompress(messagebody.MessageBody.ToString());
 
                         if (!string.IsNullOrEmpty(rtfbody ))
@@ -661,7 +662,7 @@ namespace DorneVo
                             }
                             else
                             {
-                                destMsg.SetBodyContent(rtfbody , BodyContentType.Html);
+                                destMsg.SetBodyContent(convertrtftohtml(rtfbody), BodyContentType.Html);
                             }
 
                         }

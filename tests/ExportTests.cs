@@ -30,7 +30,8 @@ namespace DorneVo.Tests
         public void ExportWithTheHierarchyKeepsFoldersHeadersBodiesAndKinds()
         {
             string folder = TestForm.NewFolder();
-            OpenSampleWithEveryFolderChecked().Call("DXLSelectTreePSTMemory", new ExportOption { DestinationFolder = folder });
+            Form1 form = OpenSampleWithEveryFolderChecked();
+            form.Call("DXLSelectTreePSTMemory", new ExportOption { DestinationFolder = folder });
 
             using (PersonalStorage pst = PersonalStorage.FromFile(Directory.GetFiles(folder).Single(), false))
             {
@@ -53,6 +54,7 @@ namespace DorneVo.Tests
                 Assert.Equal(new DateTime(2026, 12, 2, 14, 0, 0), greeting.DeliveryTime);
                 Assert.Equal(BodyContentType.Html, greeting.BodyType);
                 Assert.Contains("hello world", greeting.Body);
+                Assert.DoesNotContain(@"\rtf1", greeting.Body);
 
                 MapiMessage report = (MapiMessage)Folder(inbox, "Work").GetContents().Single();
                 Assert.Equal(("Report", "<p>Weekly <b>report</b></p>", BodyContentType.Html), (report.Subject, report.Body, report.BodyType));
@@ -61,6 +63,25 @@ namespace DorneVo.Tests
                 MapiTask task = (MapiTask)Folder(pst.RootFolder, "Tasks").GetContents().Single();
                 Assert.Equal(("Send the report", "Before Friday."), (task.Subject, task.Body));
             }
+
+            // An appointment's compressed RTF body is stored as HTML, not as RTF codes.
+            MapiCalendar rtfMeeting = new MapiCalendar();
+            form.Call("WriteCalendarMessageBODY", rtfMeeting, new dxlfiledataobject { dxldata = "<document><item name=\"body\"><part type=\"1\">LQAAACsAAABMWkZ18cXHpwMACgByY3BnMTI1QjIK8yBoZWwJACBidwWwbGR9CoAPoA==</part></item></document>" });
+            Assert.Contains("hello world", rtfMeeting.Body);
+            Assert.DoesNotContain(@"\rtf1", rtfMeeting.Body);
+        }
+
+        [Fact]
+        public void ClosingTheOptionsDialogWithoutOKExportsNothing()
+        {
+            Form1 form = OpenSampleWithEveryFolderChecked();
+            Timer closer = new Timer { Interval = 100 };
+            closer.Tick += (sender, e) => Application.OpenForms.Cast<Form>().Where(open => open != form).ToList().ForEach(dialog => dialog.BeginInvoke(new Action(dialog.Close)));
+            closer.Start();
+            form.Call("DXL_ExportPST", null, EventArgs.Empty);
+            closer.Stop();
+
+            Assert.Null(form.Get<PersonalStorage>("destPST"));
         }
 
         [Fact]
@@ -111,6 +132,10 @@ namespace DorneVo.Tests
             Assert.Equal("IPF.Note", File.ReadAllText(Path.Combine(work, ".folderclass")));
             Assert.Equal(4, Directory.GetFiles(inbox, "*.eml").Length);
             Assert.Equal(2, Directory.GetFiles(work, "*.eml").Length);
+
+            // A MIME file that cannot be written gives null, not the path of a missing file.
+            dxlfiledataobject item = ((System.Collections.Generic.List<dxlfiledataobject>)form.Node("Inbox").Tag)[0];
+            Assert.Null(form.Call("CreateMimeFile", Path.Combine(mailbox, "missing", "1.eml"), item, true));
 
             MimeKit.MimeMessage minutes = MimeKit.MimeMessage.Load(Path.Combine(inbox, "1.eml"));
             Assert.Equal("Minutes", minutes.Subject);
