@@ -40,13 +40,13 @@ namespace DorneVo
             // IgnoreCase makes matching independent of letter case.
             text = Regex.Replace(text, StringDecoder.Decode(15436), StringDecoder.Decode(15466), RegexOptions.IgnoreCase | RegexOptions.Singleline);
             text = Regex.Replace(text, StringDecoder.Decode(15474), StringDecoder.Decode(15498), RegexOptions.IgnoreCase | RegexOptions.Singleline);
-            // Uses the same replacement as the step at 40 but a different pattern.
+            // Uses the same replacement as the first regex step but a different pattern.
             text = Regex.Replace(text, StringDecoder.Decode(15508), StringDecoder.Decode(15466), RegexOptions.IgnoreCase | RegexOptions.Singleline);
             text = Regex.Replace(text, StringDecoder.Decode(15534), StringDecoder.Decode(15562), RegexOptions.IgnoreCase | RegexOptions.Singleline);
             text = Regex.Replace(text, StringDecoder.Decode(15574), "", RegexOptions.IgnoreCase | RegexOptions.Singleline);
             text = Regex.Replace(text, StringDecoder.Decode(15642), "", RegexOptions.IgnoreCase | RegexOptions.Singleline);
             text = Regex.Replace(text, StringDecoder.Decode(15692), "", RegexOptions.IgnoreCase | RegexOptions.Singleline);
-            // Removes what remains of the string replaced at 39, after the regex passes have run.
+            // Removes what remains of the string replaced before the regex steps, after they have run.
             text = text.Replace(StringDecoder.Decode(15402), "");
             text = Regex.Replace(text, StringDecoder.Decode(20890), "", RegexOptions.IgnoreCase | RegexOptions.Singleline);
             // Trim comes last so that whitespace left behind by the removals does not stay at the
