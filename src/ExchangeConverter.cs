@@ -27,7 +27,7 @@ namespace RTFConverter
         /// The text of the item with exactly this name; several values are joined with ";", and an
         /// absent item gives "".
         /// </summary>
-        public string s3dKdZurIx(string dxldata, string name)
+        public string extractitemvalue(string dxldata, string name)
         {
             XElement item = FindItem(dxldata, name);
             if (item == null)

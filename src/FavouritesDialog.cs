@@ -3,16 +3,16 @@ using System.Linq;
 using System.Windows.Forms;
 using aldavik;
 
-namespace OXk5ThDpwnv5sC6ryN
+namespace DorneVo
 {
     /// <summary>
     /// Lists the open file's folder paths with a check box each; the checked ones are the answer.
     /// </summary>
-    public class PusbGtX13Y3Og2vDc4 : Form
+    public class FavouritesDialog : Form
     {
         private readonly CheckedListBox lstFolders = new CheckedListBox { Dock = DockStyle.Fill, CheckOnClick = true };
 
-        public PusbGtX13Y3Og2vDc4()
+        public FavouritesDialog()
         {
             Button btnOK = new Button { Text = "OK", Dock = DockStyle.Bottom, DialogResult = DialogResult.OK };
             this.Controls.Add(this.lstFolders);
@@ -26,18 +26,18 @@ namespace OXk5ThDpwnv5sC6ryN
             get { return this.lstFolders.CheckedItems.Cast<string>().ToList(); }
         }
 
-        public void Ac7eadyhTA(clsProductDetails pd)
+        public void SetProductDetails(clsProductDetails pd)
         {
             this.Text = pd.pd_title;
         }
 
-        public void HC8egyViiw(List<string> folderPaths)
+        public void SetFolderPaths(List<string> folderPaths)
         {
             this.lstFolders.Items.Clear();
             this.lstFolders.Items.AddRange(folderPaths.ToArray());
         }
 
-        public void rZceGhUmvL(List<string> favourites)
+        public void CheckFavourites(List<string> favourites)
         {
             for (int i = 0; i < this.lstFolders.Items.Count; i++)
             {

@@ -8,7 +8,6 @@ using Aspose.Email.Mapi;
 using Aspose.Email.Storage.Pst;
 using LumiSoft.Net.Mime;
 using Microsoft.Exchange.WebServices.Data;
-using OXk5ThDpwnv5sC6ryN;
 using aldavik;
 using RTFConverter;
 
@@ -26,16 +25,16 @@ namespace DorneVo
         private ExchangeConverter objExchangeConverter = new ExchangeConverter();
         private clsProductDetails product;
         // Attachments are staged here before they are added to a MIME file.
-        private string hYDDWayd3u = Path.GetTempPath();
-        private ExchangeService LFn7trByux;
+        private string AttachmentDirectoryPath = Path.GetTempPath();
+        private ExchangeService objExchangeService;
         private bool DqF7Sp1DrQ;
         private string SXADM6p6R6;
         // The folder paths of the open file, below its root node, in the file's order.
-        private List<string> XmgDnsTcy5 = new List<string>();
+        private List<string> FolderPaths = new List<string>();
         // The favourite folder paths.
-        private List<string> g6qD2WD8rW = new List<string>();
-        private FormClosedEventHandler TuYeD3yh4N;
-        private FormClosedEventHandler GZUe7UlRLT;
+        private List<string> FavouriteFolderPaths = new List<string>();
+        private FormClosedEventHandler removeFavouritesClosedHandler;
+        private FormClosedEventHandler selectFavouritesClosedHandler;
 
         public Form1()
         {
@@ -84,10 +83,10 @@ namespace DorneVo
                 return;
             }
             this.UploadedFilePath = root.Text;
-            this.XmgDnsTcy5 = folderPaths;
+            this.FolderPaths = folderPaths;
             this.lsvConvertedItems.Items.Clear();
-            this.BFh7mIcKsF.Nodes.Clear();
-            this.BFh7mIcKsF.Nodes.Add(root);
+            this.tvwFolders.Nodes.Clear();
+            this.tvwFolders.Nodes.Add(root);
             root.ExpandAll();
         }
 
@@ -112,14 +111,14 @@ namespace DorneVo
             }
         }
 
-        private void BFh7mIcKsF_AfterSelect(object sender, TreeViewEventArgs e)
+        private void tvwFolders_AfterSelect(object sender, TreeViewEventArgs e)
         {
             this.lsvConvertedItems.Items.Clear();
             if (e.Node.Tag is List<dxlfiledataobject> items)
             {
                 foreach (dxlfiledataobject item in items)
                 {
-                    this.lsvConvertedItems.Items.Add(new ListViewItem(this.objExchangeConverter.s3dKdZurIx(item.dxldata, "$Subject")) { Tag = item });
+                    this.lsvConvertedItems.Items.Add(new ListViewItem(this.objExchangeConverter.extractitemvalue(item.dxldata, "$Subject")) { Tag = item });
                 }
             }
         }
@@ -161,7 +160,7 @@ namespace DorneVo
         /// </summary>
         private List<TreeNode> CheckedFolderNodes()
         {
-            return this.XmgDnsTcy5.Select(path => this.BFh7mIcKsF.Nodes.Find(path, true)[0]).Where(node => node.Checked).ToList();
+            return this.FolderPaths.Select(path => this.tvwFolders.Nodes.Find(path, true)[0]).Where(node => node.Checked).ToList();
         }
 
         /// <summary>
@@ -173,7 +172,7 @@ namespace DorneVo
             string mimeFile = this.CreateMimeFile(Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".eml"), item, includeBody);
             if (mimeFile == null)
             {
-                throw new IOException("The MIME file of \"" + this.objExchangeConverter.s3dKdZurIx(item.dxldata, "$Subject") + "\" could not be written.");
+                throw new IOException("The MIME file of \"" + this.objExchangeConverter.extractitemvalue(item.dxldata, "$Subject") + "\" could not be written.");
             }
             return mimeFile;
         }
@@ -218,8 +217,8 @@ namespace DorneVo
         /// </summary>
         private void AddToPST(FolderInfo folder, dxlfiledataobject item)
         {
-            string form = this.objExchangeConverter.s3dKdZurIx(item.dxldata, "Form");
-            string subject = this.objExchangeConverter.s3dKdZurIx(item.dxldata, "$Subject");
+            string form = this.objExchangeConverter.extractitemvalue(item.dxldata, "Form");
+            string subject = this.objExchangeConverter.extractitemvalue(item.dxldata, "$Subject");
             if (form == "Appointment")
             {
                 MapiCalendar calendar = new MapiCalendar { Subject = subject };
@@ -249,9 +248,9 @@ namespace DorneVo
         /// </summary>
         private void DXLSelectTreeOffice365(ExportToOffice365 exp)
         {
-            this.LFn7trByux = new ExchangeService();
-            this.LFn7trByux.Url = new Uri(exp.ServerUrl);
-            this.LFn7trByux.Credentials = new WebCredentials(exp.UserName, exp.Password);
+            this.objExchangeService = new ExchangeService();
+            this.objExchangeService.Url = new Uri(exp.ServerUrl);
+            this.objExchangeService.Credentials = new WebCredentials(exp.UserName, exp.Password);
             foreach (TreeNode node in this.CheckedFolderNodes())
             {
                 Folder folder = this.createPathOrInbox(node.Name, "");
@@ -262,7 +261,7 @@ namespace DorneVo
                 foreach (dxlfiledataobject item in (List<dxlfiledataobject>)node.Tag)
                 {
                     string mimeFile = this.WriteTempMimeFile(item, true);
-                    EmailMessage message = new EmailMessage(this.LFn7trByux);
+                    EmailMessage message = new EmailMessage(this.objExchangeService);
                     message.MimeContent = new MimeContent("UTF-8", File.ReadAllBytes(mimeFile));
                     File.Delete(mimeFile);
                     message.Save(folder.Id);
@@ -273,19 +272,19 @@ namespace DorneVo
         /// <summary>
         /// Select Favourites closed: the checked paths become the favourites and are checked.
         /// </summary>
-        private void I1LDi90iHT(object sender, FormClosedEventArgs e)
+        private void selectFavouritesForm_FormClosed(object sender, FormClosedEventArgs e)
         {
-            this.g6qD2WD8rW = ((PusbGtX13Y3Og2vDc4)sender).CheckedPaths;
-            this.CheckFolderNodes(this.g6qD2WD8rW, true);
+            this.FavouriteFolderPaths = ((FavouritesDialog)sender).CheckedPaths;
+            this.CheckFolderNodes(this.FavouriteFolderPaths, true);
         }
 
         /// <summary>
         /// Remove Favourites closed: the checked paths stop being favourites and are unchecked.
         /// </summary>
-        private void oCpDAY0G5o(object sender, FormClosedEventArgs e)
+        private void removeFavouritesForm_FormClosed(object sender, FormClosedEventArgs e)
         {
-            List<string> removed = ((PusbGtX13Y3Og2vDc4)sender).CheckedPaths;
-            this.g6qD2WD8rW.RemoveAll(removed.Contains);
+            List<string> removed = ((FavouritesDialog)sender).CheckedPaths;
+            this.FavouriteFolderPaths.RemoveAll(removed.Contains);
             this.CheckFolderNodes(removed, false);
         }
 
@@ -293,7 +292,7 @@ namespace DorneVo
         {
             foreach (string path in paths)
             {
-                foreach (TreeNode node in this.BFh7mIcKsF.Nodes.Find(path, true))
+                foreach (TreeNode node in this.tvwFolders.Nodes.Find(path, true))
                 {
                     node.Checked = check;
                 }

@@ -13,7 +13,7 @@ namespace DorneVo
         private System.Windows.Forms.Button btnRemoveFavourites;
         private System.Windows.Forms.Button button1;
         private System.Windows.Forms.Button button2;
-        private System.Windows.Forms.TreeView BFh7mIcKsF;
+        private System.Windows.Forms.TreeView tvwFolders;
         private System.Windows.Forms.ListView lsvConvertedItems;
         private System.Windows.Forms.ColumnHeader subjectColumn;
         private System.Windows.Forms.WebBrowser webBrowserRTF;
@@ -31,7 +31,7 @@ namespace DorneVo
             this.btnRemoveFavourites = new System.Windows.Forms.Button();
             this.button1 = new System.Windows.Forms.Button();
             this.button2 = new System.Windows.Forms.Button();
-            this.BFh7mIcKsF = new System.Windows.Forms.TreeView();
+            this.tvwFolders = new System.Windows.Forms.TreeView();
             this.lsvConvertedItems = new System.Windows.Forms.ListView();
             this.subjectColumn = new System.Windows.Forms.ColumnHeader();
             this.webBrowserRTF = new System.Windows.Forms.WebBrowser();
@@ -73,14 +73,14 @@ namespace DorneVo
             this.button2.Text = "Exit";
             this.button2.Click += new System.EventHandler(this.button2_Click);
             // 
-            // BFh7mIcKsF
+            // tvwFolders
             // 
-            this.BFh7mIcKsF.CheckBoxes = true;
-            this.BFh7mIcKsF.Dock = System.Windows.Forms.DockStyle.Left;
-            this.BFh7mIcKsF.HideSelection = false;
-            this.BFh7mIcKsF.PathSeparator = System.IO.Path.DirectorySeparatorChar.ToString();
-            this.BFh7mIcKsF.Width = 260;
-            this.BFh7mIcKsF.AfterSelect += new System.Windows.Forms.TreeViewEventHandler(this.BFh7mIcKsF_AfterSelect);
+            this.tvwFolders.CheckBoxes = true;
+            this.tvwFolders.Dock = System.Windows.Forms.DockStyle.Left;
+            this.tvwFolders.HideSelection = false;
+            this.tvwFolders.PathSeparator = System.IO.Path.DirectorySeparatorChar.ToString();
+            this.tvwFolders.Width = 260;
+            this.tvwFolders.AfterSelect += new System.Windows.Forms.TreeViewEventHandler(this.tvwFolders_AfterSelect);
             // 
             // lsvConvertedItems
             // 
@@ -104,7 +104,7 @@ namespace DorneVo
             this.ClientSize = new System.Drawing.Size(900, 600);
             this.Controls.Add(this.webBrowserRTF);
             this.Controls.Add(this.lsvConvertedItems);
-            this.Controls.Add(this.BFh7mIcKsF);
+            this.Controls.Add(this.tvwFolders);
             this.Controls.Add(this.buttonPanel);
             this.Controls.Add(this.menuStrip1);
             this.MainMenuStrip = this.menuStrip1;

@@ -18,27 +18,27 @@ namespace DorneVo
             {
                 // Each header comes from a named DXL item. Missing items are handled below as
                 // empty strings, so a header is simply left out.
-                string subject = this.objExchangeConverter.s3dKdZurIx(item.dxldata, "$Subject");
+                string subject = this.objExchangeConverter.extractitemvalue(item.dxldata, "$Subject");
                 // The result is discarded. The body is read again below through a different
                 // method, and only when includeBody is set.
-                this.objExchangeConverter.s3dKdZurIx(item.dxldata, "$Body");
-                string to = this.objExchangeConverter.s3dKdZurIx(item.dxldata, "$sendto");
+                this.objExchangeConverter.extractitemvalue(item.dxldata, "$Body");
+                string to = this.objExchangeConverter.extractitemvalue(item.dxldata, "$sendto");
                 // Falls back to the product-specific recipient item when the standard send-to item
                 // is empty.
                 if (string.IsNullOrEmpty(to))
                 {
-                    to = this.objExchangeConverter.s3dKdZurIx(item.dxldata, "$productSpecificSendTo");
+                    to = this.objExchangeConverter.extractitemvalue(item.dxldata, "$productSpecificSendTo");
                 }
-                string cc = this.objExchangeConverter.s3dKdZurIx(item.dxldata, "$copyto");
-                string bcc = this.objExchangeConverter.s3dKdZurIx(item.dxldata, "$blindcopyto");
-                string indate = this.objExchangeConverter.s3dKdZurIx(item.dxldata, "$SendDate");
+                string cc = this.objExchangeConverter.extractitemvalue(item.dxldata, "$copyto");
+                string bcc = this.objExchangeConverter.extractitemvalue(item.dxldata, "$blindcopyto");
+                string indate = this.objExchangeConverter.extractitemvalue(item.dxldata, "$SendDate");
                 // Uses the received date when there is no send date, so drafts and received mail
                 // still get a Date header.
                 if (string.IsNullOrEmpty(indate))
                 {
-                    indate = this.objExchangeConverter.s3dKdZurIx(item.dxldata, "$ReceivedDate");
+                    indate = this.objExchangeConverter.extractitemvalue(item.dxldata, "$ReceivedDate");
                 }
-                string from = this.objExchangeConverter.s3dKdZurIx(item.dxldata, "$sender");
+                string from = this.objExchangeConverter.extractitemvalue(item.dxldata, "$sender");
                 // Every section below swallows its own exceptions. A bad recipient, date or
                 // attachment drops only that part, and the file is still written.
                 Mime mime = new Mime();
@@ -258,7 +258,7 @@ namespace DorneVo
                             paramString = paramString.Substring(paramString.LastIndexOfAny(new char[] { System.IO.Path.AltDirectorySeparatorChar, System.IO.Path.VolumeSeparatorChar }) + 1);
                             // The attachment is staged as a local file under the prefix path,
                             // because the MIME part below is loaded from disk.
-                            string local_attachment = this.hYDDWayd3u + paramString;
+                            string local_attachment = this.AttachmentDirectoryPath + paramString;
                             try
                             {
                                 // An attachment whose data is absent or cannot be written is
@@ -401,16 +401,16 @@ namespace DorneVo
         /// </summary>
         private void BtnRemoveFavourites(object asender, EventArgs EventArgs)
         {
-            OXk5ThDpwnv5sC6ryN.PusbGtX13Y3Og2vDc4 favouritesForm = new OXk5ThDpwnv5sC6ryN.PusbGtX13Y3Og2vDc4();
+            FavouritesDialog favouritesForm = new FavouritesDialog();
             favouritesForm.StartPosition = FormStartPosition.CenterParent;
-            favouritesForm.Ac7eadyhTA(this.product);
-            favouritesForm.HC8egyViiw(this.XmgDnsTcy5);
-            favouritesForm.rZceGhUmvL(this.g6qD2WD8rW);
-            if (TuYeD3yh4N == null)
+            favouritesForm.SetProductDetails(this.product);
+            favouritesForm.SetFolderPaths(this.FolderPaths);
+            favouritesForm.CheckFavourites(this.FavouriteFolderPaths);
+            if (removeFavouritesClosedHandler == null)
             {
-                TuYeD3yh4N = new FormClosedEventHandler(this.oCpDAY0G5o);
+                removeFavouritesClosedHandler = new FormClosedEventHandler(this.removeFavouritesForm_FormClosed);
             }
-            favouritesForm.FormClosed += TuYeD3yh4N;
+            favouritesForm.FormClosed += removeFavouritesClosedHandler;
             // Modal dialog. The close handler runs before ShowDialog returns.
             favouritesForm.ShowDialog();
             favouritesForm.Dispose();
@@ -422,16 +422,16 @@ namespace DorneVo
         /// </summary>
         private void BtnSelectFavourites(object asender, EventArgs EventArgs)
         {
-            OXk5ThDpwnv5sC6ryN.PusbGtX13Y3Og2vDc4 favouritesForm = new OXk5ThDpwnv5sC6ryN.PusbGtX13Y3Og2vDc4();
+            FavouritesDialog favouritesForm = new FavouritesDialog();
             favouritesForm.StartPosition = FormStartPosition.CenterParent;
-            favouritesForm.Ac7eadyhTA(this.product);
-            favouritesForm.HC8egyViiw(this.XmgDnsTcy5);
-            favouritesForm.rZceGhUmvL(this.g6qD2WD8rW);
-            if (GZUe7UlRLT == null)
+            favouritesForm.SetProductDetails(this.product);
+            favouritesForm.SetFolderPaths(this.FolderPaths);
+            favouritesForm.CheckFavourites(this.FavouriteFolderPaths);
+            if (selectFavouritesClosedHandler == null)
             {
-                GZUe7UlRLT = new FormClosedEventHandler(this.I1LDi90iHT);
+                selectFavouritesClosedHandler = new FormClosedEventHandler(this.selectFavouritesForm_FormClosed);
             }
-            favouritesForm.FormClosed += GZUe7UlRLT;
+            favouritesForm.FormClosed += selectFavouritesClosedHandler;
             favouritesForm.ShowDialog();
             favouritesForm.Dispose();
         }
@@ -500,16 +500,16 @@ namespace DorneVo
                 {
                     wh_class = "IPF.Note";
                 }
-                RootFolder = Microsoft.Exchange.WebServices.Data.Folder.Bind(this.LFn7trByux, Microsoft.Exchange.WebServices.Data.WellKnownFolderName.MsgFolderRoot);
+                RootFolder = Microsoft.Exchange.WebServices.Data.Folder.Bind(this.objExchangeService, Microsoft.Exchange.WebServices.Data.WellKnownFolderName.MsgFolderRoot);
                 foreach (string order in vPath)
                 {
-                    if (!string.IsNullOrEmpty(order) && (this.LFn7trByux != null))
+                    if (!string.IsNullOrEmpty(order) && (this.objExchangeService != null))
                     {
                         try
                         {
                             // An int.MaxValue page size asks for all children in one call. Only
                             // direct children of the current folder are searched.
-                            Microsoft.Exchange.WebServices.Data.FindFoldersResults SubDir = this.LFn7trByux.FindFolders(RootFolder.Id, new Microsoft.Exchange.WebServices.Data.FolderView(0x7fffffff));
+                            Microsoft.Exchange.WebServices.Data.FindFoldersResults SubDir = this.objExchangeService.FindFolders(RootFolder.Id, new Microsoft.Exchange.WebServices.Data.FolderView(0x7fffffff));
                             bool isFolderExist = false;
                             foreach (Microsoft.Exchange.WebServices.Data.Folder sub_dir in SubDir)
                             {
@@ -554,7 +554,7 @@ namespace DorneVo
                                         wh_class = "IPF.Note";
                                     }
                                 }
-                                Microsoft.Exchange.WebServices.Data.Folder ChildFolder = new Microsoft.Exchange.WebServices.Data.Folder(this.LFn7trByux);
+                                Microsoft.Exchange.WebServices.Data.Folder ChildFolder = new Microsoft.Exchange.WebServices.Data.Folder(this.objExchangeService);
                                 ChildFolder.DisplayName = order;
                                 // Every folder created along the path gets the same mapped class,
                                 // not only the last one.
@@ -596,14 +596,14 @@ namespace DorneVo
             catch (Exception ex)
             {
                 MessageBox.Show(ex.Message);
-                return Microsoft.Exchange.WebServices.Data.Folder.Bind(this.LFn7trByux, Microsoft.Exchange.WebServices.Data.WellKnownFolderName.Inbox);
+                return Microsoft.Exchange.WebServices.Data.Folder.Bind(this.objExchangeService, Microsoft.Exchange.WebServices.Data.WellKnownFolderName.Inbox);
             }
         }
 
         private void DXL_ExportPST(object asender, EventArgs EventArgs)
         {
             // Does nothing when the tree has no nodes.
-            if (this.BFh7mIcKsF.Nodes.Count != 0)
+            if (this.tvwFolders.Nodes.Count != 0)
             {
                 this.DqF7Sp1DrQ = false;
                 ExportOption frm = new ExportOption();
@@ -771,7 +771,7 @@ namespace DorneVo
 
         private void DXLSelectOffice365(object asender, EventArgs EventArgs)
         {
-            if (this.BFh7mIcKsF.Nodes.Count == 0)
+            if (this.tvwFolders.Nodes.Count == 0)
             {
                 return;
             }
@@ -780,7 +780,7 @@ namespace DorneVo
                 this.DqF7Sp1DrQ = false;
                 // Only the first root's subtree is counted. Checked items elsewhere in the tree do
                 // not enable the export.
-                if (this.BuildSelectionTreeCount(this.BFh7mIcKsF.Nodes[0].Nodes) == 0)
+                if (this.BuildSelectionTreeCount(this.tvwFolders.Nodes[0].Nodes) == 0)
                 {
                     MessageBox.Show(@"Please check \Inbox. Select item to Export item/folder.", "Initial Error");
                     return;

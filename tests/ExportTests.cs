@@ -153,7 +153,7 @@ namespace DorneVo.Tests
         public void OnlyCheckedLeavesEnableTheExport()
         {
             Form1 form = TestForm.OpenSample();
-            TreeNodeCollection folders = form.Get<TreeView>("BFh7mIcKsF").Nodes[0].Nodes;
+            TreeNodeCollection folders = form.Get<TreeView>("tvwFolders").Nodes[0].Nodes;
             form.Node("Inbox").Checked = true;
             Assert.Equal(0, form.Call("BuildSelectionTreeCount", folders));
 

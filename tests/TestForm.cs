@@ -35,7 +35,7 @@ namespace DorneVo.Tests
 
         public static TreeNode Node(this Form1 form, string path)
         {
-            return form.Get<TreeView>("BFh7mIcKsF").Nodes.Find(path.Replace('\\', Path.DirectorySeparatorChar), true)[0];
+            return form.Get<TreeView>("tvwFolders").Nodes.Find(path.Replace('\\', Path.DirectorySeparatorChar), true)[0];
         }
 
         public static string NewFolder()
