@@ -11,8 +11,8 @@ namespace DorneVo
         private System.Windows.Forms.Button btnExportOffice365;
         private System.Windows.Forms.Button btnSelectFavourites;
         private System.Windows.Forms.Button btnRemoveFavourites;
-        private System.Windows.Forms.Button button1;
-        private System.Windows.Forms.Button button2;
+        private System.Windows.Forms.Button btnPreview;
+        private System.Windows.Forms.Button btnExit;
         private System.Windows.Forms.TreeView tvwFolders;
         private System.Windows.Forms.ListView lsvConvertedItems;
         private System.Windows.Forms.ColumnHeader subjectColumn;
@@ -29,8 +29,8 @@ namespace DorneVo
             this.btnExportOffice365 = new System.Windows.Forms.Button();
             this.btnSelectFavourites = new System.Windows.Forms.Button();
             this.btnRemoveFavourites = new System.Windows.Forms.Button();
-            this.button1 = new System.Windows.Forms.Button();
-            this.button2 = new System.Windows.Forms.Button();
+            this.btnPreview = new System.Windows.Forms.Button();
+            this.btnExit = new System.Windows.Forms.Button();
             this.tvwFolders = new System.Windows.Forms.TreeView();
             this.lsvConvertedItems = new System.Windows.Forms.ListView();
             this.subjectColumn = new System.Windows.Forms.ColumnHeader();
@@ -53,7 +53,7 @@ namespace DorneVo
             // 
             this.buttonPanel.AutoSize = true;
             this.buttonPanel.Dock = System.Windows.Forms.DockStyle.Top;
-            this.buttonPanel.Controls.AddRange(new System.Windows.Forms.Control[] { this.btnExportPST, this.btnExportOffice365, this.btnSelectFavourites, this.btnRemoveFavourites, this.button1, this.button2 });
+            this.buttonPanel.Controls.AddRange(new System.Windows.Forms.Control[] { this.btnExportPST, this.btnExportOffice365, this.btnSelectFavourites, this.btnRemoveFavourites, this.btnPreview, this.btnExit });
             this.btnExportPST.AutoSize = true;
             this.btnExportPST.Text = "Export to PST";
             this.btnExportPST.Click += new System.EventHandler(this.DXL_ExportPST);
@@ -66,12 +66,12 @@ namespace DorneVo
             this.btnRemoveFavourites.AutoSize = true;
             this.btnRemoveFavourites.Text = "Remove Favourites";
             this.btnRemoveFavourites.Click += new System.EventHandler(this.BtnRemoveFavourites);
-            this.button1.AutoSize = true;
-            this.button1.Text = "Preview";
-            this.button1.Click += new System.EventHandler(this.button1_Click);
-            this.button2.AutoSize = true;
-            this.button2.Text = "Exit";
-            this.button2.Click += new System.EventHandler(this.button2_Click);
+            this.btnPreview.AutoSize = true;
+            this.btnPreview.Text = "Preview";
+            this.btnPreview.Click += new System.EventHandler(this.btnPreview_Click);
+            this.btnExit.AutoSize = true;
+            this.btnExit.Text = "Exit";
+            this.btnExit.Click += new System.EventHandler(this.btnExit_Click);
             // 
             // tvwFolders
             // 

@@ -399,7 +399,7 @@ namespace DorneVo
         /// The handler is cached in a field so the same delegate instance is attached to every
         /// dialog opened from here.
         /// </summary>
-        private void BtnRemoveFavourites(object asender, EventArgs EventArgs)
+        private void BtnRemoveFavourites(object sender, EventArgs e)
         {
             FavouritesDialog favouritesForm = new FavouritesDialog();
             favouritesForm.StartPosition = FormStartPosition.CenterParent;
@@ -420,7 +420,7 @@ namespace DorneVo
         /// Opens the same dialog with the same inputs as the remove button; only the close handler
         /// differs.
         /// </summary>
-        private void BtnSelectFavourites(object asender, EventArgs EventArgs)
+        private void BtnSelectFavourites(object sender, EventArgs e)
         {
             FavouritesDialog favouritesForm = new FavouritesDialog();
             favouritesForm.StartPosition = FormStartPosition.CenterParent;
@@ -600,7 +600,7 @@ namespace DorneVo
             }
         }
 
-        private void DXL_ExportPST(object asender, EventArgs EventArgs)
+        private void DXL_ExportPST(object sender, EventArgs e)
         {
             // Does nothing when the tree has no nodes.
             if (this.tvwFolders.Nodes.Count != 0)
@@ -769,7 +769,7 @@ namespace DorneVo
             }
         }
 
-        private void DXLSelectOffice365(object asender, EventArgs EventArgs)
+        private void DXLSelectOffice365(object sender, EventArgs e)
         {
             if (this.tvwFolders.Nodes.Count == 0)
             {

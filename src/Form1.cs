@@ -84,12 +84,12 @@ namespace DorneVo
             Application.Exit();
         }
 
-        private void button2_Click(object sender, EventArgs e)
+        private void btnExit_Click(object sender, EventArgs e)
         {
             Application.Exit();
         }
 
-        private void button1_Click(object sender, EventArgs e)
+        private void btnPreview_Click(object sender, EventArgs e)
         {
             lsvConvertedItems_Click(null, null);
         }
