@@ -208,7 +208,7 @@ namespace DorneVo
                     this.AddToPST(destination, item);
                 }
             }
-            this.createMainFolders();
+            this.CloseMainPST();
         }
 
         /// <summary>
@@ -222,13 +222,13 @@ namespace DorneVo
             if (form == "Appointment")
             {
                 MapiCalendar calendar = new MapiCalendar { Subject = subject };
-                this.WriteCalendarMessageBODY(calendar, item);
+                this.WriteCalendarBody(calendar, item);
                 (folder ?? this.initFolder("Calendar")).AddMapiMessageItem(calendar);
             }
             else if (form == "Task")
             {
                 MapiTask task = new MapiTask { Subject = subject };
-                this.DXL_ExportPSTMemory(task, item);
+                this.WriteTaskBody(task, item);
                 (folder ?? this.initFolder("Tasks")).AddMapiMessageItem(task);
             }
             else
@@ -237,7 +237,7 @@ namespace DorneVo
                 MapiMessage message = new MapiMessage { Subject = subject };
                 this.GetMessageHeader(Mime.Parse(mimeFile), message);
                 File.Delete(mimeFile);
-                this.DXLExportPSTMemory(message, item);
+                this.WriteMessageBody(message, item);
                 (folder ?? this.initFolder("Inbox")).AddMapiMessageItem(message);
             }
         }

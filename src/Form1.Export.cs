@@ -649,7 +649,7 @@ namespace DorneVo
         /// CreateMimeFile. Each SetBodyContent replaces the previous one, so the last matching
         /// segment wins.
         /// </summary>
-        private void DXL_ExportPSTMemory(Aspose.Email.Mapi.MapiTask task, dxlfiledataobject outbox)
+        private void WriteTaskBody(Aspose.Email.Mapi.MapiTask task, dxlfiledataobject outbox)
         {
             try
             {
@@ -712,7 +712,7 @@ namespace DorneVo
         /// <summary>
         /// Same rules as the task version, applied to a MAPI message.
         /// </summary>
-        private void DXLExportPSTMemory(Aspose.Email.Mapi.MapiMessage newMessage, dxlfiledataobject outbox)
+        private void WriteMessageBody(Aspose.Email.Mapi.MapiMessage newMessage, dxlfiledataobject outbox)
         {
             try
             {

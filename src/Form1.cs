@@ -138,7 +138,7 @@ namespace DorneVo
             }
         }
 
-        private void createMainFolders()
+        private void CloseMainPST()
         {
             try
             {
@@ -630,7 +630,7 @@ namespace DorneVo
         }
         #endregion
 
-        private void WriteCalendarMessageBODY(MapiCalendar destMsg, dxlfiledataobject oDataobj)
+        private void WriteCalendarBody(MapiCalendar destMsg, dxlfiledataobject oDataobj)
         {
             try
             {

@@ -66,7 +66,7 @@ namespace DorneVo.Tests
 
             // An appointment's compressed RTF body is stored as HTML, not as RTF codes.
             MapiCalendar rtfMeeting = new MapiCalendar();
-            form.Call("WriteCalendarMessageBODY", rtfMeeting, new dxlfiledataobject { dxldata = "<document><item name=\"body\"><part type=\"1\">LQAAACsAAABMWkZ18cXHpwMACgByY3BnMTI1QjIK8yBoZWwJACBidwWwbGR9CoAPoA==</part></item></document>" });
+            form.Call("WriteCalendarBody", rtfMeeting, new dxlfiledataobject { dxldata = "<document><item name=\"body\"><part type=\"1\">LQAAACsAAABMWkZ18cXHpwMACgByY3BnMTI1QjIK8yBoZWwJACBidwWwbGR9CoAPoA==</part></item></document>" });
             Assert.Contains("hello world", rtfMeeting.Body);
             Assert.DoesNotContain(@"\rtf1", rtfMeeting.Body);
         }
