@@ -8,7 +8,6 @@ namespace DorneVo
 
     public partial class Form1 : System.Windows.Forms.Form
     {
-        // Methods
         private string CreateMimeFile(string filePath, dxlfiledataobject item, bool includeBody)
         {
             // Stays empty unless an attachment is processed; the attachment step below sets it to
@@ -73,8 +72,7 @@ namespace DorneVo
                                         // the address part only, not from the display part.
                                         str_display = dis[0];
                                         str_add = dis[1];
-                                        string str_add_rep = str_add.Replace(@"\""", "");
-                                        str_add = str_add_rep;
+                                        str_add = str_add.Replace(@"\""", "");
                                     }
                                     // When the display name repeats the address, the
                                     // single-argument form is used so the name is not duplicated.
@@ -121,8 +119,7 @@ namespace DorneVo
                                 {
                                     str_display = dis[0];
                                     str_add = dis[1];
-                                    string str_add_rep = str_add.Replace(@"\""", "");
-                                    str_add = str_add_rep;
+                                    str_add = str_add.Replace(@"\""", "");
                                 }
                                 if (str_display == str_add)
                                 {
@@ -164,8 +161,7 @@ namespace DorneVo
                                 {
                                     str_display = dis[0];
                                     str_add = dis[1];
-                                    string str_add_rep = str_add.Replace(@"\""", "");
-                                    str_add = str_add_rep;
+                                    str_add = str_add.Replace(@"\""", "");
                                 }
                                 if (str_display == str_add)
                                 {
@@ -207,8 +203,7 @@ namespace DorneVo
                                 {
                                     str_display = dis[0];
                                     str_add = dis[1];
-                                    string str_add_rep = str_add.Replace(@"\""", "");
-                                    str_add = str_add_rep;
+                                    str_add = str_add.Replace(@"\""", "");
                                 }
                                 if (str_display == str_add)
                                 {
@@ -277,14 +272,14 @@ namespace DorneVo
                                 // The part is added before its data is loaded. If DataFromFile
                                 // throws, an empty attachment part with its file name remains in
                                 // the message.
-                                MimeEntity attachmnet = me.ChildEntities.Add();
-                                attachmnet.ContentType = MediaType_enum.Application_octet_stream;
-                                attachmnet.ContentDisposition = ContentDisposition_enum.Attachment;
+                                MimeEntity attachment = me.ChildEntities.Add();
+                                attachment.ContentType = MediaType_enum.Application_octet_stream;
+                                attachment.ContentDisposition = ContentDisposition_enum.Attachment;
                                 // Base64 octet-stream keeps arbitrary binary content intact
                                 // regardless of its real type.
-                                attachmnet.ContentTransferEncoding = ContentTransferEncoding_enum.Base64;
-                                attachmnet.ContentDisposition_FileName = _filename;
-                                attachmnet.DataFromFile(local_attachment);
+                                attachment.ContentTransferEncoding = ContentTransferEncoding_enum.Base64;
+                                attachment.ContentDisposition_FileName = _filename;
+                                attachment.DataFromFile(local_attachment);
                             }
                             catch (Exception)
                             {
@@ -312,7 +307,7 @@ namespace DorneVo
                             if (body.messagetype == "1")
                             {
                                 RTFConverter.ExchangeConverter _CommonMethod = new RTFConverter.ExchangeConverter();
-                                string depack_body = _CommonMethod.Uncompress(body.MessageBody.ToString());
+                                string depack_body = _CommonMethod.Uncompress(body.MessageBody);
                                 if (!string.IsNullOrEmpty(depack_body))
                                 {
                                     depack_body = depack_body.Trim();
@@ -509,7 +504,7 @@ namespace DorneVo
                         {
                             // An int.MaxValue page size asks for all children in one call. Only
                             // direct children of the current folder are searched.
-                            Microsoft.Exchange.WebServices.Data.FindFoldersResults SubDir = this.objExchangeService.FindFolders(RootFolder.Id, new Microsoft.Exchange.WebServices.Data.FolderView(0x7fffffff));
+                            Microsoft.Exchange.WebServices.Data.FindFoldersResults SubDir = this.objExchangeService.FindFolders(RootFolder.Id, new Microsoft.Exchange.WebServices.Data.FolderView(int.MaxValue));
                             bool isFolderExist = false;
                             foreach (Microsoft.Exchange.WebServices.Data.Folder sub_dir in SubDir)
                             {
@@ -659,7 +654,7 @@ namespace DorneVo
                     if (body.messagetype == "1")
                     {
                         RTFConverter.ExchangeConverter _CommonMethod = new RTFConverter.ExchangeConverter();
-                        string depack_body = _CommonMethod.Uncompress(body.MessageBody.ToString());
+                        string depack_body = _CommonMethod.Uncompress(body.MessageBody);
                         if (!string.IsNullOrEmpty(depack_body))
                         {
                             depack_body = depack_body.Trim();
@@ -722,7 +717,7 @@ namespace DorneVo
                     if (body.messagetype == "1")
                     {
                         RTFConverter.ExchangeConverter _CommonMethod = new RTFConverter.ExchangeConverter();
-                        string depack_body = _CommonMethod.Uncompress(body.MessageBody.ToString());
+                        string depack_body = _CommonMethod.Uncompress(body.MessageBody);
                         if (!string.IsNullOrEmpty(depack_body))
                         {
                             depack_body = depack_body.Trim();

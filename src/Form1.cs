@@ -50,19 +50,16 @@ namespace DorneVo
 
         private string convertrtftohtml(string data)
         {
-            MethodInvoker invoker;
             string result = "";
             try
             {
-                invoker = null;
-
                 MarkupConverter1 R2H = new MarkupConverter1();
 
                 // The RTF-to-HTML conversion is run on the thread that owns webBrowserRTF. Invoke
                 // is synchronous, so the captured result is set before it is returned.
                 if (webBrowserRTF.InvokeRequired)
                 {
-                    webBrowserRTF.Invoke(invoker ?? (invoker = new MethodInvoker(delegate { result = R2H.ConvertRtfToHtml(data); })));
+                    webBrowserRTF.Invoke(new MethodInvoker(delegate { result = R2H.ConvertRtfToHtml(data); }));
                 }
                 else
                 {
@@ -165,12 +162,10 @@ namespace DorneVo
 
             if (File.Exists(sPSTPath))
             {
-                string LDT;
-                System.DateTime lDT1 = System.DateTime.Now;
                 // DateTime.ToString() follows the current culture, so the stamp's layout depends
                 // on the machine. Only ':', '\', '/' and '-' are removed, and any space stays in
                 // the file name. For example, a time part of "14:07:09" becomes "140709".
-                LDT = lDT1.ToString();
+                string LDT = System.DateTime.Now.ToString();
                 LDT = LDT.Replace(":", "");
                 LDT = LDT.Replace("\\", "");
                 LDT = LDT.Replace("/", "");
@@ -330,9 +325,7 @@ namespace DorneVo
                             }
                             if (isfound == false)
                             {
-                                FolderInfo newfi;
-                                newfi = fi.AddSubFolder(subFolder);
-                                fi = newfi;
+                                fi = fi.AddSubFolder(subFolder);
                             }
                         }
                         catch
@@ -387,7 +380,7 @@ namespace DorneVo
                                 // The cast to MailboxAddress throws for any other address type.
                                 // That exception is swallowed per address, so such entries are
                                 // skipped and the rest are still copied.
-                                if (addr[j] is null == false)
+                                if (addr[j] != null)
                                 {
                                     try
                                     {
@@ -426,7 +419,7 @@ namespace DorneVo
                             AddressList addr = v.Cc;
                             for (int j = 0; j < addr.Count; j++)
                             {
-                                if (addr[j] is null == false)
+                                if (addr[j] != null)
                                 {
                                     try
                                     {
@@ -455,7 +448,7 @@ namespace DorneVo
                             AddressList addr = v.Bcc;
                             for (int j = 0; j < addr.Count; j++)
                             {
-                                if (addr[j] is null == false)
+                                if (addr[j] != null)
                                 {
                                     try
                                     {
@@ -488,7 +481,7 @@ namespace DorneVo
                             for (int j = 0; j < addr.Count; j++)
                             {
 
-                                if (addr[j] is null == false)
+                                if (addr[j] != null)
                                 {
                                     try
                                     {
@@ -521,8 +514,6 @@ namespace DorneVo
                 }
                 // Delivery and submit times both come from the main entity. They are set only when
                 // MimeEntities is non-null.
-                DateTime dt;
-                dt = tempmime.MainEntity.Date;
                 msg.DeliveryTime = tempmime.MainEntity.Date;
                 msg.ClientSubmitTime = tempmime.MainEntity.Date;
             }
@@ -650,7 +641,7 @@ namespace DorneVo
 
                         // The decompressed RTF is converted to HTML and stored with the Html
                         // content type.
-                        string rtfbody = dcd.Uncompress(messagebody.MessageBody.ToString());
+                        string rtfbody = dcd.Uncompress(messagebody.MessageBody);
 
                         if (!string.IsNullOrEmpty(rtfbody ))
                         {
