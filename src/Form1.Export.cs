@@ -306,8 +306,8 @@ namespace DorneVo
                             // come from the DXL data.
                             if (body.messagetype == "1")
                             {
-                                RTFConverter.ExchangeConverter _CommonMethod = new RTFConverter.ExchangeConverter();
-                                string depack_body = _CommonMethod.Uncompress(body.MessageBody);
+                                RTFConverter.ExchangeConverter rtfConverter = new RTFConverter.ExchangeConverter();
+                                string depack_body = rtfConverter.Uncompress(body.MessageBody);
                                 if (!string.IsNullOrEmpty(depack_body))
                                 {
                                     depack_body = depack_body.Trim();
@@ -653,8 +653,8 @@ namespace DorneVo
                 {
                     if (body.messagetype == "1")
                     {
-                        RTFConverter.ExchangeConverter _CommonMethod = new RTFConverter.ExchangeConverter();
-                        string depack_body = _CommonMethod.Uncompress(body.MessageBody);
+                        RTFConverter.ExchangeConverter rtfConverter = new RTFConverter.ExchangeConverter();
+                        string depack_body = rtfConverter.Uncompress(body.MessageBody);
                         if (!string.IsNullOrEmpty(depack_body))
                         {
                             depack_body = depack_body.Trim();
@@ -716,8 +716,8 @@ namespace DorneVo
                 {
                     if (body.messagetype == "1")
                     {
-                        RTFConverter.ExchangeConverter _CommonMethod = new RTFConverter.ExchangeConverter();
-                        string depack_body = _CommonMethod.Uncompress(body.MessageBody);
+                        RTFConverter.ExchangeConverter rtfConverter = new RTFConverter.ExchangeConverter();
+                        string depack_body = rtfConverter.Uncompress(body.MessageBody);
                         if (!string.IsNullOrEmpty(depack_body))
                         {
                             depack_body = depack_body.Trim();
